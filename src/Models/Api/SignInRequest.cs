@@ -1,0 +1,8 @@
+namespace DraraZo.WebApi.Models.Api
+{
+    public class SignInRequest
+    {
+        public string Username { get; set; }
+        public string Password { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace DraraZo.WebApi.Services
+{
+    public interface IWebApiPluginService
+    {
+        void CreateKeys(int customerId);
+    }
+}
