@@ -1,8 +1,8 @@
+using DraraZo.Core;
 using DraraZo.Core.Data;
 using DraraZo.Core.Domain.Common;
 using DraraZo.Core.Domain.Customers;
 using DraraZo.Core.Domain.Messages;
-using DraraZo.Core.Domain.Stores;
 using DraraZo.Core.Domain.Tax;
 using DraraZo.Services.Common;
 using DraraZo.Web.Framework.WebApi.Caching;
@@ -72,7 +72,7 @@ namespace DraraZo.WebApi.Tests
         public void Newsletter_opt_in_creates_a_subscription_or_activates_the_one_there()
         {
             var subscriptions = new MemoryRepository<NewsLetterSubscription>();
-            subscriptions.Insert(new NewsLetterSubscription { Email = "dan@drarazo.test", StoreId = new MemoryRepository<Store>().Table.First().Id });
+            subscriptions.Insert(new NewsLetterSubscription { Email = "dan@drarazo.test", StoreId = ((IStoreContext)Api.Configuration.DependencyResolver.GetService(typeof(IStoreContext))).CurrentStore.Id });
             Register("dan", ",\"Newsletter\":true");
             Register("eve", ",\"Newsletter\":true");
             Assert.True(subscriptions.Table.Single(s => s.Email == "dan@drarazo.test").Active);

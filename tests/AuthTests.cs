@@ -27,6 +27,7 @@ namespace DraraZo.WebApi.Tests
         [Fact]
         public void More_than_a_page_of_stores_gives_a_next_link()
         {
+            Assert.Null(JObject.Parse(Api.Send("GET", "odata/v1/Stores", 200))["@odata.nextLink"]);
             var stores = new MemoryRepository<Store>();
             foreach (var i in Enumerable.Range(0, 101))
             {
