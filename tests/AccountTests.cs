@@ -33,6 +33,7 @@ namespace DraraZo.WebApi.Tests
         {
             var customer = Register("ann", ",\"FirstName\":\"Ann\",\"DateOfBirthYear\":1990,\"DateOfBirthMonth\":2,\"DateOfBirthDay\":28,\"CountryId\":1,\"VatNumber\":\"DE123456789\"");
             Assert.Equal(SystemCustomerRoleNames.Registered, customer.CustomerRoles.Single().SystemName);
+            Assert.Equal(PasswordFormat.Hashed, customer.PasswordFormat);
             Assert.Same(customer.BillingAddress, customer.Addresses.Single());
             Assert.Equal("Ann", customer.GetAttribute<string>(SystemCustomerAttributeNames.FirstName));
             Assert.Equal(new DateTime(1990, 2, 28), customer.GetAttribute<DateTime?>(SystemCustomerAttributeNames.DateOfBirth));

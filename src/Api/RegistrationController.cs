@@ -99,7 +99,7 @@ namespace DraraZo.WebApi.Controllers.Api
             customer.Username = model.Username;
             customer.Password = model.Password;
             customer.PasswordSalt = customerPasswordSaltKey;
-            customer.PasswordFormat = PasswordFormat.Encrypted;
+            customer.PasswordFormat = _customerSettings.DefaultPasswordFormat;
 
             var customerAddress = new Core.Domain.Common.Address
             {
@@ -115,14 +115,14 @@ namespace DraraZo.WebApi.Controllers.Api
             customer.BillingAddress = customerAddress;
             customer.ShippingAddress = customerAddress;
 
-            // The final true flag is passed together with the Encrypted format that was also set
+            // The final true flag is passed together with the default format that was also set
             // on the entity above.
             var registrationResult = _customerRegistrationService.Value.RegisterCustomer(new CustomerRegistrationRequest(
                 customer,
                 model.Email,
                 model.Username,
                 model.Password,
-                PasswordFormat.Encrypted,
+                _customerSettings.DefaultPasswordFormat,
                 true
             ));
 

@@ -103,6 +103,7 @@ namespace DraraZo.Core.Domain.Customers
         public bool FaxEnabled { get; set; }
         public bool NewsletterEnabled { get; set; }
         public CustomerNumberMethod CustomerNumberMethod { get; set; }
+        public PasswordFormat DefaultPasswordFormat { get; set; } = PasswordFormat.Hashed;
     }
 
     public enum CustomerNumberMethod

@@ -2,8 +2,11 @@
 using DraraZo.Core.Data;
 using DraraZo.Core.Domain.Customers;
 using DraraZo.Services.Security;
+using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Security.Cryptography;
+using System.Text;
 
 namespace DraraZo.Services.Customers
 {
@@ -134,7 +137,8 @@ namespace DraraZo.Services.Customers
             customer.Username = request.Username;
             customer.Active = request.IsApproved;
             customer.PasswordFormat = request.PasswordFormat;
-            customer.Password = _encryptionService.EncryptText(request.Password);
+            customer.Password = request.PasswordFormat == PasswordFormat.Hashed
+                ? HashPassword(request.Password, customer.PasswordSalt) : _encryptionService.EncryptText(request.Password);
             _customerService.UpdateCustomer(customer);
             return result;
         }
@@ -142,8 +146,14 @@ namespace DraraZo.Services.Customers
         public bool ValidateCustomer(string username, string password)
         {
             var customer = _customerService.GetCustomerByUsername(username);
-            return customer != null && customer.Active && customer.PasswordFormat == PasswordFormat.Encrypted
-                && _encryptionService.DecryptText(customer.Password) == password;
+            return customer != null && customer.Active && (customer.PasswordFormat == PasswordFormat.Hashed
+                ? customer.Password == HashPassword(password, customer.PasswordSalt) : _encryptionService.DecryptText(customer.Password) == password);
+        }
+
+        private static string HashPassword(string password, string salt)
+        {
+            using (var sha = SHA256.Create())
+                return Convert.ToBase64String(sha.ComputeHash(Encoding.UTF8.GetBytes(password + salt)));
         }
     }
 
