@@ -95,8 +95,7 @@ namespace DraraZo.WebApi.Controllers.Api
         {
             try
             {
-                // mid only has to name an active merchant. The member below is looked up by
-                // customer id alone.
+                // mid has to name an active merchant, and the member below has to belong to it.
                 var merchant = _companyService.Value.GetCompanyById(mid);
 
                 if(merchant == null || !merchant.Active)
@@ -107,7 +106,7 @@ namespace DraraZo.WebApi.Controllers.Api
                 var data = _companyService.Value.GetMemberByCustomerId(id);
 
                 // A member whose customer is inactive is rejected with the same 400 path.
-                if (data == null || !data.Customer.Active)
+                if (data == null || data.CompanyId != mid || !data.Customer.Active)
                 {
                     throw new SmartException("Invalid Customer ID");
                 }
