@@ -30,7 +30,7 @@ namespace DraraZo.WebApi.Controllers.Api
                 // the try before projecting to Merchant.
                 var merchants =
                 _companyService.Value.GetAllCompanies()
-                     .Where(o => (o.Active == true))
+                     .Where(o => o.Active)
                      .OrderBy(order => order.Name).ToList().Select(o => new Merchant
                      {
                          id = o.Id,

@@ -32,9 +32,7 @@ namespace DraraZo.WebApi.Controllers.Api
 
             // AsQueryable lets the queryable attribute apply query options to the in-memory list;
             // paging is optional.
-            var result = _providerManager.Value.GetAllProviders<IPaymentMethod>(0).Select(x => x.Metadata).AsQueryable();
-
-            return result;
+            return _providerManager.Value.GetAllProviders<IPaymentMethod>(0).Select(x => x.Metadata).AsQueryable();
         }
 
     }
