@@ -88,8 +88,6 @@ namespace DraraZo.WebApi.Controllers.Api
         [WebApiQueryable(PagingOptional = true)]
         public CustomerRegistrationResult Post(RegisterModel model)
         {
-            //Domain -> Customer -> Guest
-            //Service -> Insert as Guest
             var customer = this._customerService.Value.InsertGuestCustomer();
 
             // The salt is made before registration and stored on the entity with the password.
